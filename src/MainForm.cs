@@ -818,9 +818,9 @@ namespace DefaultNamespace
 				Assembly assem = Assembly.GetExecutingAssembly();
 				string path = assem.GetModules()[0].FullyQualifiedName;
 				path = Path.GetDirectoryName(path);
-				if(!path.EndsWith("\\"))
+				if(!path.EndsWith(Path.DirectorySeparatorChar.ToString()))
 				{
-					path += "\\";
+					path += Path.DirectorySeparatorChar;
 				}
 			
 
