@@ -619,9 +619,9 @@ namespace DefaultNamespace
 			string path = assem.GetModules()[0].FullyQualifiedName;
 			path = Path.GetDirectoryName(path);
 			// A trailing separator is added so that file names can be appended directly.
-			if(!path.EndsWith("\\"))
+			if(!path.EndsWith(Path.DirectorySeparatorChar.ToString()))
 			{
-				path += "\\";
+				path += Path.DirectorySeparatorChar;
 			}
 
 			iconFileName = saveFileDialog.FileName;
@@ -709,9 +709,9 @@ namespace DefaultNamespace
 				}
 
 				// Delete unused files
-				File.Delete(path+ "\\one.bmp");
-				File.Delete(path + "\\two.bmp");
-				File.Delete(path + "\\three.bmp");
+				File.Delete(path+ "one.bmp");
+				File.Delete(path + "two.bmp");
+				File.Delete(path + "three.bmp");
 
 				MessageBox.Show("The icon is saved.", "File Saved",
 					MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
