@@ -188,8 +188,8 @@ namespace DefaultNamespace
 		{
 			bool registrated = false;
 			string reg,reg2;
-			reg = "";
-			reg2 = "";
+			reg = null;
+			reg2 = null;
 			Microsoft.Win32.RegistryKey HKLM;
 			Microsoft.Win32.RegistryKey HKLM_SOFTWARE;
 			Microsoft.Win32.RegistryKey HKLM_MYPRODUCT;

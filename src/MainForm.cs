@@ -433,12 +433,12 @@ namespace DefaultNamespace
 			orgBm = new Bitmap(orgFileName);
 
 			// Shrink picture
-			if((orgBm.Width > pictureBoxBitmap.Width)&&(orgBm.Height > pictureBoxBitmap.Height))
+			if((orgBm.Width > pictureBoxBitmap.Width)||(orgBm.Height > pictureBoxBitmap.Height))
 			{
 				comBm = new Bitmap(orgBm, pictureBoxBitmap.Width, pictureBoxBitmap.Height);
 				orgBm.Dispose();
 			}
-			else if((orgBm.Width < pictureBoxBitmap.Width)&&(orgBm.Height < pictureBoxBitmap.Height))
+			else
 			{
 				comBm = orgBm;
 			}
@@ -472,7 +472,7 @@ namespace DefaultNamespace
 			if(orgBm.Width == orgBm.Height)
 			{
 				Compress();
-				orgBm.Dispose();
+				fitBm = comBm;
 				return;
 			}
 

@@ -20,9 +20,9 @@ namespace IconMaker.Tests
 			return (T)form.GetType().GetField(field, Private).GetValue(form);
 		}
 
-		public static void Call(object form, string method)
+		public static void Call(object form, string method, object sender = null, EventArgs e = null)
 		{
-			form.GetType().GetMethod(method, Private).Invoke(form, new object[] { null, EventArgs.Empty });
+			form.GetType().GetMethod(method, Private).Invoke(form, new object[] { sender, e ?? EventArgs.Empty });
 		}
 
 		/// <summary>Builds the main window as Main does, from the output folder, answering No to the update question.</summary>
