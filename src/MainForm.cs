@@ -412,7 +412,7 @@ namespace DefaultNamespace
 				{
 					for (int j = 0; j < iconBm.Width; j++)
 					{
-						if (iconBm.GetPixel(j , i).Equals(transparentColor))
+						if (iconBm.GetPixel(j , i).ToArgb() == transparentColor.ToArgb())
 						{
 							// Yellow marks pixels that will be transparent. It only appears in the
 							// previews, never in the saved files.
@@ -422,9 +422,16 @@ namespace DefaultNamespace
 				}
 			}
 
+			Image old48 = pictureBoxIcon48.Image;
+			Image old32 = pictureBoxIcon32.Image;
+			Image old16 = pictureBoxIcon16.Image;
 			pictureBoxIcon48.Image = new Bitmap(iconBm, 48, 48);
 			pictureBoxIcon32.Image = new Bitmap(iconBm, 32, 32);
 			pictureBoxIcon16.Image = new Bitmap(iconBm, 16, 16);
+			old48.Dispose();
+			old32.Dispose();
+			old16.Dispose();
+			iconBm.Dispose();
 		}
 
 		private void Compress()
@@ -453,8 +460,13 @@ namespace DefaultNamespace
 	
 		private void CutEdges()
 		{
-			// cutBm is rescaled from itself to the box size each time Cut is selected.
-			cutBm = new Bitmap(cutBm, pictureBoxBitmap.Width, pictureBoxBitmap.Height);
+			// cutBm is scaled to the box size only once after CutBadFormat has cropped it.
+			if((cutBm.Width != pictureBoxBitmap.Width)||(cutBm.Height != pictureBoxBitmap.Height))
+			{
+				Bitmap cropped = cutBm;
+				cutBm = new Bitmap(cropped, pictureBoxBitmap.Width, pictureBoxBitmap.Height);
+				cropped.Dispose();
+			}
 
 			// Show picture
 			this.pictureBoxBitmap.Image = cutBm; 
@@ -466,11 +478,17 @@ namespace DefaultNamespace
 		private void Fitt()
 		{
 			orgBm = new Bitmap(orgFileName);
+			if(fitBm != null)
+			{
+				fitBm.Dispose();
+			}
 			fitBm = new Bitmap (pictureBoxBitmap.Width, pictureBoxBitmap.Height);
 
 			// Nothting to do
 			if(orgBm.Width == orgBm.Height)
 			{
+				orgBm.Dispose();
+				fitBm.Dispose();
 				Compress();
 				fitBm = comBm;
 				return;
@@ -495,6 +513,8 @@ namespace DefaultNamespace
 				
 				g.DrawImage(resBm1, 0, (pictureBoxBitmap.Height - h) / 2);
 				g.Dispose();
+				brush.Dispose();
+				resBm1.Dispose();
 			}
 			else
 			{
@@ -513,9 +533,12 @@ namespace DefaultNamespace
 
 				g.DrawImage(resBm2, (pictureBoxBitmap.Width - w) /2, 0);
 				g.Dispose();
+				brush.Dispose();
+				resBm2.Dispose();
 
 
 			}
+			orgBm.Dispose();
 
 			// Show picture
 			this.pictureBoxBitmap.Image = fitBm; 
@@ -568,11 +591,20 @@ namespace DefaultNamespace
 
 			if(res == DialogResult.OK)
 			{
-				this.orgFileName = openFileDialog.FileName;
+				try
+				{
+					// Only a file that loads as a picture replaces the current one.
+					new Bitmap(openFileDialog.FileName).Dispose();
+					this.orgFileName = openFileDialog.FileName;
+				}
+				catch(Exception)
+				{
+					MessageBox.Show("Cannot open this file as a picture.");
+				}
 			}
 			
-			// This runs even when the dialog is cancelled, and then rebuilds from the previous
-			// file.
+			// This runs even when the dialog is cancelled or the file is no picture, and then
+			// rebuilds from the previous file.
 			CutBadFormat();
 
 			if(this.radioButtonCompress.Checked)
@@ -713,8 +745,16 @@ namespace DefaultNamespace
 				File.Delete(path + "two.bmp");
 				File.Delete(path + "three.bmp");
 
-				MessageBox.Show("The icon is saved.", "File Saved",
-					MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+				if(errorcode == 0)
+				{
+					MessageBox.Show("The icon is saved.", "File Saved",
+						MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+				}
+				else
+				{
+					MessageBox.Show("Error code = " + errorcode + " Icon could not be created.", "Error",
+						MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+				}
 
 			}
 			catch(Exception ex)
@@ -829,6 +869,7 @@ namespace DefaultNamespace
 				int length = (int)fsourceOne.Length;
 				byte [] text = new byte [length];
 				fsourceOne.Read(text, 0, length);
+				fsourceOne.Close();
 				license = System.Text.Encoding.ASCII.GetString(text);
 			}
 			catch(Exception e2)

@@ -45,7 +45,7 @@ namespace IconMaker.Tests
 		void Open(string file)
 		{
 			Get<OpenFileDialog>(form, "openFileDialog").FileName = file;
-			Answering(window => Click(window, file == null ? "Cancel" : "Open"), () => Call(form, "ButtonOpenClick"));
+			Answering(window => Click(window, file == null ? "Cancel" : "Open") || Click(window, "OK"), () => Call(form, "ButtonOpenClick"));
 		}
 
 		Bitmap Shown
@@ -59,7 +59,7 @@ namespace IconMaker.Tests
 		}
 
 		[Fact]
-		public void OpenShowsTheNewPictureAndCancelRebuildsFromThePreviousOne()
+		public void OpenShowsTheNewPictureAndCancelOrAFileThatIsNoPictureRebuildsFromThePreviousOne()
 		{
 			Open(Picture(64, 64, new Rectangle(0, 0, 64, 32)));
 			Assert.Equal(new Size(64, 64), Shown.Size);
@@ -67,6 +67,12 @@ namespace IconMaker.Tests
 			AssertColor(Outer, Get<PictureBox>(form, "pictureBoxIcon48").Image, 24, 40);
 
 			Open(null);
+			Assert.Equal(new Size(64, 64), Shown.Size);
+			AssertColor(Inner, Shown, 10, 10);
+
+			string text = Path.Combine(folder, "notes.txt");
+			File.WriteAllText(text, "no picture");
+			Open(text);
 			Assert.Equal(new Size(64, 64), Shown.Size);
 			AssertColor(Inner, Shown, 10, 10);
 		}

@@ -58,6 +58,21 @@ namespace IconMaker.Tests
 		}
 
 		[Fact]
+		public void SaveIconThatCannotBeWrittenShowsAnErrorInsteadOfSaved()
+		{
+			string folder = NewFolder();
+			var seen = new List<string>();
+			using(MainForm form = StartMainForm())
+			{
+				Get<SaveFileDialog>(form, "saveFileDialog").FileName = folder + "missing" + Path.DirectorySeparatorChar + "saved.ico";
+				Answering(window => Click(window, "Save") || Click(window, "OK"), () => Call(form, "ButtonSaveClick"), seen);
+			}
+			Assert.Contains("MessageBoxForm: Error", seen);
+			Assert.DoesNotContain("MessageBoxForm: File Saved", seen);
+			Directory.Delete(folder);
+		}
+
+		[Fact]
 		public void SaveIconWithNoSizeCheckedOnlyAsksForASize()
 		{
 			var seen = new List<string>();
