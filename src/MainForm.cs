@@ -161,7 +161,7 @@ namespace DefaultNamespace
 			this.pictureBoxIcon16.Size = new System.Drawing.Size(16, 16);
 			this.pictureBoxIcon16.TabIndex = 10;
 			this.pictureBoxIcon16.TabStop = false;
-			this.pictureBoxIcon16.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxIcon16.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// radioButtonFitt
 			// 
@@ -189,7 +189,7 @@ namespace DefaultNamespace
 			this.pictureBoxBitmap.Size = new System.Drawing.Size(240, 240);
 			this.pictureBoxBitmap.TabIndex = 1;
 			this.pictureBoxBitmap.TabStop = false;
-			this.pictureBoxBitmap.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxBitmap.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// mainMenu1
 			// 
@@ -308,7 +308,7 @@ namespace DefaultNamespace
 			this.pictureBoxIcon48.Size = new System.Drawing.Size(48, 48);
 			this.pictureBoxIcon48.TabIndex = 12;
 			this.pictureBoxIcon48.TabStop = false;
-			this.pictureBoxIcon48.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxIcon48.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// menuItem7
 			// 
@@ -324,7 +324,7 @@ namespace DefaultNamespace
 			this.pictureBoxIcon32.Size = new System.Drawing.Size(32, 32);
 			this.pictureBoxIcon32.TabIndex = 6;
 			this.pictureBoxIcon32.TabStop = false;
-			this.pictureBoxIcon32.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxIcon32.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// buttonClose
 			// 
@@ -914,7 +914,7 @@ namespace DefaultNamespace
 			}
 		}
 
-		private void MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		private void PictureBoxMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			if(!checkBoxTransparent.Checked)
 			{

@@ -124,7 +124,7 @@ namespace IconMaker.Tests
 		{
 			Open(Picture(64, 64, new Rectangle(0, 0, 64, 32)));
 			Get<CheckBox>(form, "checkBoxTransparent").Checked = true;
-			Call(form, "MouseDown", Get<PictureBox>(form, "pictureBoxBitmap"), new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
+			Call(form, "PictureBoxMouseDown", Get<PictureBox>(form, "pictureBoxBitmap"), new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
 			Assert.Equal("Transparent color is: RGB(0,255,0)", Get<Label>(form, "labelTransparent").Text);
 			AssertColor(Color.Yellow, Get<PictureBox>(form, "pictureBoxIcon48").Image, 24, 5);
 			AssertColor(Outer, Get<PictureBox>(form, "pictureBoxIcon48").Image, 24, 40);
