@@ -18,21 +18,21 @@ namespace DefaultNamespace
 		private System.Windows.Forms.Label labelTransparent;
 		private System.Windows.Forms.Button buttonClose;
 		private System.Windows.Forms.PictureBox pictureBoxIcon32;
-		private System.Windows.Forms.MenuItem menuItem7;
+		private System.Windows.Forms.MenuItem menuItemUpdate;
 		private System.Windows.Forms.PictureBox pictureBoxIcon48;
 		private System.Windows.Forms.Button buttonOpen;
 		private System.Windows.Forms.GroupBox groupBox2;
-		private System.Windows.Forms.MenuItem menuItem3;
-		private System.Windows.Forms.MenuItem menuItem2;
-		private System.Windows.Forms.MenuItem menuItem1;
-		private System.Windows.Forms.MenuItem menuItem6;
-		private System.Windows.Forms.MenuItem menuItem5;
-		private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem menuItemSave;
+		private System.Windows.Forms.MenuItem menuItemOpen;
+		private System.Windows.Forms.MenuItem menuItemFile;
+		private System.Windows.Forms.MenuItem menuItemAbout;
+		private System.Windows.Forms.MenuItem menuItemHelp;
+		private System.Windows.Forms.MenuItem menuItemExit;
 		private System.Windows.Forms.LinkLabel linkLabelHomePage;
 		private System.Windows.Forms.CheckBox checkBox32;
-		private System.Windows.Forms.MenuItem menuItem8;
+		private System.Windows.Forms.MenuItem menuItemLicense;
 		private System.Windows.Forms.RadioButton radioButtonCompress;
-		private System.Windows.Forms.MainMenu mainMenu1;
+		private System.Windows.Forms.MainMenu mainMenu;
 		private System.Windows.Forms.PictureBox pictureBoxBitmap;
 		private System.Windows.Forms.SaveFileDialog saveFileDialog;
 		private System.Windows.Forms.CheckBox checkBox16;
@@ -109,21 +109,21 @@ namespace DefaultNamespace
 			this.checkBox16 = new System.Windows.Forms.CheckBox();
 			this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
 			this.pictureBoxBitmap = new System.Windows.Forms.PictureBox();
-			this.mainMenu1 = new System.Windows.Forms.MainMenu();
+			this.mainMenu = new System.Windows.Forms.MainMenu();
 			this.radioButtonCompress = new System.Windows.Forms.RadioButton();
-			this.menuItem8 = new System.Windows.Forms.MenuItem();
+			this.menuItemLicense = new System.Windows.Forms.MenuItem();
 			this.checkBox32 = new System.Windows.Forms.CheckBox();
 			this.linkLabelHomePage = new System.Windows.Forms.LinkLabel();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
-			this.menuItem6 = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.menuItemExit = new System.Windows.Forms.MenuItem();
+			this.menuItemHelp = new System.Windows.Forms.MenuItem();
+			this.menuItemAbout = new System.Windows.Forms.MenuItem();
+			this.menuItemFile = new System.Windows.Forms.MenuItem();
+			this.menuItemOpen = new System.Windows.Forms.MenuItem();
+			this.menuItemSave = new System.Windows.Forms.MenuItem();
 			this.groupBox2 = new System.Windows.Forms.GroupBox();
 			this.buttonOpen = new System.Windows.Forms.Button();
 			this.pictureBoxIcon48 = new System.Windows.Forms.PictureBox();
-			this.menuItem7 = new System.Windows.Forms.MenuItem();
+			this.menuItemUpdate = new System.Windows.Forms.MenuItem();
 			this.pictureBoxIcon32 = new System.Windows.Forms.PictureBox();
 			this.buttonClose = new System.Windows.Forms.Button();
 			this.labelTransparent = new System.Windows.Forms.Label();
@@ -191,11 +191,11 @@ namespace DefaultNamespace
 			this.pictureBoxBitmap.TabStop = false;
 			this.pictureBoxBitmap.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
-			// mainMenu1
+			// mainMenu
 			// 
-			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuItem1,
-            this.menuItem5});
+			this.mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.menuItemFile,
+            this.menuItemHelp});
 			// 
 			// radioButtonCompress
 			// 
@@ -209,11 +209,11 @@ namespace DefaultNamespace
 			this.radioButtonCompress.Text = "Compress";
 			this.radioButtonCompress.CheckedChanged += new System.EventHandler(this.RadioButtonCompressCheckedChanged);
 			// 
-			// menuItem8
+			// menuItemLicense
 			// 
-			this.menuItem8.Index = 2;
-			this.menuItem8.Text = "&License";
-			this.menuItem8.Click += new System.EventHandler(this.doLicense);
+			this.menuItemLicense.Index = 2;
+			this.menuItemLicense.Text = "&License";
+			this.menuItemLicense.Click += new System.EventHandler(this.doLicense);
 			// 
 			// checkBox32
 			// 
@@ -233,47 +233,47 @@ namespace DefaultNamespace
 			this.linkLabelHomePage.Text = "www.product-home.example";
 			this.linkLabelHomePage.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.LinkLabelHomePageLinkClicked);
 			// 
-			// menuItem4
+			// menuItemExit
 			// 
-			this.menuItem4.Index = 2;
-			this.menuItem4.Text = "&Exit";
-			this.menuItem4.Click += new System.EventHandler(this.ButtonCloseClick);
+			this.menuItemExit.Index = 2;
+			this.menuItemExit.Text = "&Exit";
+			this.menuItemExit.Click += new System.EventHandler(this.ButtonCloseClick);
 			// 
-			// menuItem5
+			// menuItemHelp
 			// 
-			this.menuItem5.Index = 1;
-			this.menuItem5.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuItem6,
-            this.menuItem7,
-            this.menuItem8});
-			this.menuItem5.Text = "Help";
+			this.menuItemHelp.Index = 1;
+			this.menuItemHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.menuItemAbout,
+            this.menuItemUpdate,
+            this.menuItemLicense});
+			this.menuItemHelp.Text = "Help";
 			// 
-			// menuItem6
+			// menuItemAbout
 			// 
-			this.menuItem6.Index = 0;
-			this.menuItem6.Text = "&About";
-			this.menuItem6.Click += new System.EventHandler(this.showAbout);
+			this.menuItemAbout.Index = 0;
+			this.menuItemAbout.Text = "&About";
+			this.menuItemAbout.Click += new System.EventHandler(this.showAbout);
 			// 
-			// menuItem1
+			// menuItemFile
 			// 
-			this.menuItem1.Index = 0;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuItem2,
-            this.menuItem3,
-            this.menuItem4});
-			this.menuItem1.Text = "File";
+			this.menuItemFile.Index = 0;
+			this.menuItemFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.menuItemOpen,
+            this.menuItemSave,
+            this.menuItemExit});
+			this.menuItemFile.Text = "File";
 			// 
-			// menuItem2
+			// menuItemOpen
 			// 
-			this.menuItem2.Index = 0;
-			this.menuItem2.Text = "&Open";
-			this.menuItem2.Click += new System.EventHandler(this.ButtonOpenClick);
+			this.menuItemOpen.Index = 0;
+			this.menuItemOpen.Text = "&Open";
+			this.menuItemOpen.Click += new System.EventHandler(this.ButtonOpenClick);
 			// 
-			// menuItem3
+			// menuItemSave
 			// 
-			this.menuItem3.Index = 1;
-			this.menuItem3.Text = "&Save";
-			this.menuItem3.Click += new System.EventHandler(this.ButtonSaveClick);
+			this.menuItemSave.Index = 1;
+			this.menuItemSave.Text = "&Save";
+			this.menuItemSave.Click += new System.EventHandler(this.ButtonSaveClick);
 			// 
 			// groupBox2
 			// 
@@ -310,11 +310,11 @@ namespace DefaultNamespace
 			this.pictureBoxIcon48.TabStop = false;
 			this.pictureBoxIcon48.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
-			// menuItem7
+			// menuItemUpdate
 			// 
-			this.menuItem7.Index = 1;
-			this.menuItem7.Text = "&Update";
-			this.menuItem7.Click += new System.EventHandler(this.doUpdate);
+			this.menuItemUpdate.Index = 1;
+			this.menuItemUpdate.Text = "&Update";
+			this.menuItemUpdate.Click += new System.EventHandler(this.doUpdate);
 			// 
 			// pictureBoxIcon32
 			// 
@@ -388,7 +388,7 @@ namespace DefaultNamespace
 			this.Controls.Add(this.groupBox2);
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;
-			this.Menu = this.mainMenu1;
+			this.Menu = this.mainMenu;
 			this.Name = "MainForm";
 			this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
 			this.Text = "Easy Picture2Icon 3.0";

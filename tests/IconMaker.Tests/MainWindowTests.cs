@@ -36,7 +36,7 @@ namespace IconMaker.Tests
 			{
 				AboutBox about = null;
 				Answering(window => (about = window as AboutBox) != null && Click(window, "Close"),
-					() => Get<MenuItem>(form, "menuItem6").PerformClick());
+					() => Get<MenuItem>(form, "menuItemAbout").PerformClick());
 				Assert.NotNull(about);
 				Assert.NotNull(Get<PictureBox>(about, "pictureBox").Image);
 				Assert.False(about.Visible);
@@ -51,7 +51,7 @@ namespace IconMaker.Tests
 				form.Show();
 				string shown = null;
 				Answering(window => window is LicenseForm && (shown = Get<RichTextBox>(window, "richTextBox").Text) != null && Click(window, "Close"),
-					() => Get<MenuItem>(form, "menuItem8").PerformClick());
+					() => Get<MenuItem>(form, "menuItemLicense").PerformClick());
 				Assert.Equal(File.ReadAllText("license.txt").Trim(), shown.Trim());
 				Assert.True(form.Visible);
 			}
@@ -62,7 +62,7 @@ namespace IconMaker.Tests
 		{
 			MainForm form = StartMainForm();
 			form.Show();
-			Get<MenuItem>(form, "menuItem4").PerformClick();
+			Get<MenuItem>(form, "menuItemExit").PerformClick();
 			Assert.True(form.IsDisposed);
 		}
 	}
