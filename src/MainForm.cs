@@ -774,31 +774,31 @@ namespace DefaultNamespace
 			int height = cutted.Height;
 			int width = cutted.Width;
 
-			int w,h;
+			int side,offset;
 			Rectangle rect;
 
 			if(width > height)
 			{		
-				w = height;
-				// h is the offset that centres the square crop. For example, 300x200 gives the
-				// rectangle (50, 0, 200, 200).
-				h = (width - height) /2;
+				side = height;
+				// offset centres the square crop. For example, 300x200 gives the rectangle
+				// (50, 0, 200, 200).
+				offset = (width - height) /2;
 
-				rect = new Rectangle(h, 0, w, w);
+				rect = new Rectangle(offset, 0, side, side);
 			}
 			else if(height > width)
 			{
-				w = width;
-				h = (height - width) / 2;
+				side = width;
+				offset = (height - width) / 2;
 
-				rect = new Rectangle(0, h, w, w);
+				rect = new Rectangle(0, offset, side, side);
 			}
 			else
 			{		
-				w=height;
-				h=0;
+				side=height;
+				offset=0;
 
-				rect = new Rectangle(0, 0, w, w);
+				rect = new Rectangle(0, 0, side, side);
 			}
 
 			// The cropped square keeps the source pixel format. The full image is disposed, and
