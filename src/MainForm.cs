@@ -500,7 +500,7 @@ namespace DefaultNamespace
 			{
 				// The longer side is scaled to the box. For example, 480x240 into 240 gives faktor
 				// 0.5, w 240 and h 120, and the picture is drawn at y = (240-120)/2 = 60.
-				faktor =  (float)pictureBoxBitmap.Width / (float) orgBm.Width;
+				faktor =  (float)pictureBoxBitmap.Width / orgBm.Width;
 				w = (int)(orgBm.Width * faktor);
 				h = (int)(orgBm.Height * faktor);
 
@@ -520,7 +520,7 @@ namespace DefaultNamespace
 			{
 				// Same scaling on the height. For example, 200x400 gives faktor 0.6, w 120 and h
 				// 240, and the picture is drawn at x = 60.
-				faktor =  (float)pictureBoxBitmap.Height / (float) orgBm.Height;
+				faktor =  (float)pictureBoxBitmap.Height / orgBm.Height;
 				w = (int)(orgBm.Width * faktor);
 				h = (int)(orgBm.Height * faktor);
 
@@ -701,9 +701,8 @@ namespace DefaultNamespace
 			// Icon 48
 			if(checkBox48.Checked)
 			{
-				int size = 48;
-				Bitmap bit48 = new Bitmap(bitIcon, size, size);
-				Bitmap right48 = bit48.Clone(new RectangleF(0, 0, size, size), PixelFormat.Format24bppRgb);
+				Bitmap bit48 = new Bitmap(bitIcon, 48, 48);
+				Bitmap right48 = bit48.Clone(new RectangleF(0, 0, 48, 48), PixelFormat.Format24bppRgb);
  
 				right48.Save(path + "three.bmp", ImageFormat.Bmp);
 				right48.Dispose();
@@ -759,7 +758,6 @@ namespace DefaultNamespace
 			}
 			catch(Exception ex)
 			{
-				ex.ToString();
 				MessageBox.Show("Error code = " + errorcode + " Icon could not be created. Could not find resource." + ex.ToString(), "Error",
 					MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
 			}			
@@ -872,9 +870,9 @@ namespace DefaultNamespace
 				fsourceOne.Close();
 				license = System.Text.Encoding.ASCII.GetString(text);
 			}
-			catch(Exception e2)
+			catch(Exception)
 			{
-				e2.GetType();
+				// Without the file the default text above is shown.
 			}
 
 			LicenseForm licform = new LicenseForm(license);
