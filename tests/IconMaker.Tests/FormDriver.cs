@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -29,6 +30,8 @@ namespace IconMaker.Tests
 		public static MainForm StartMainForm(List<string> seen = null)
 		{
 			Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+			// Mono's file dialogs start in the desktop folder and cannot save or open while it is missing.
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
 			MainForm form = null;
 			Answering(window => false, () => form = new MainForm(), seen);
 			return form;
